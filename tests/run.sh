@@ -24,6 +24,7 @@ check() {
 check "Intel, eye protection on" "*$INTEL" "$INI" $'EnterColorObject()\nSetTemperature(220, 255)\nSetColorAdjust(220, 255)\nExitColorObject()'
 check "Intel, eye protection off" "*$INTEL" "${INI/IsEnableEyeProtect=1/IsEnableEyeProtect=0}" $'EnterColorObject()\nSetTemperature(220, 0)\nSetColorAdjust(220, 0)\nExitColorObject()'
 check "NVIDIA" "*$NVIDIA" "$INI" $'EnterColorObject()\nSetTemperatureForNvidia(1, 0.95, 0.8, 40, 0.3)\nExitColorObject()\nEnterColorObject()\nExitColorObject()'
+check "NVIDIA, a key empty" "*$NVIDIA" "${INI/CurrentBlueProtect=300/CurrentBlueProtect=}" $'EnterColorObject()\nExitColorObject()'
 check "NVIDIA and Intel, Intel primary" "$NVIDIA;*$INTEL" "$INI" $'EnterColorObject()\nSetTemperature(220, 255)\nSetColorAdjust(220, 255)\nExitColorObject()'
 check "another vendor" '*PCI\VEN_1002&DEV_1638' "$INI" $'EnterColorObject()\nExitColorObject()'
 check "no SetColor.ini" "*$NVIDIA" "" $'EnterColorObject()\nExitColorObject()'

@@ -204,18 +204,25 @@ namespace MonitorManageStart
             {
                 return;
             }
-            int eyeProtect = int.Parse(Read("EYEPROTECT", "EyeProtectValue", "", iniFilePath));
-            double blueProtect = double.Parse(Read("BLUEPROTECT", "CurrentBlueProtect", "", iniFilePath));
+            try
+            {
+                int eyeProtect = int.Parse(Read("EYEPROTECT", "EyeProtectValue", "", iniFilePath));
+                double blueProtect = double.Parse(Read("BLUEPROTECT", "CurrentBlueProtect", "", iniFilePath));
 
-            float r = float.Parse(Read("CIRCLE", "R", "", iniFilePath));
-            float g = float.Parse(Read("CIRCLE", "G", "", iniFilePath));
-            float b = float.Parse(Read("CIRCLE", "B", "", iniFilePath));
+                float r = float.Parse(Read("CIRCLE", "R", "", iniFilePath));
+                float g = float.Parse(Read("CIRCLE", "G", "", iniFilePath));
+                float b = float.Parse(Read("CIRCLE", "B", "", iniFilePath));
 
-            blueProtect = blueProtect/1000.0;
+                blueProtect = blueProtect/1000.0;
             
-            EnterColorObject();
-            SetTemperatureForNvidia(r, g, b, unchecked((uint)eyeProtect), blueProtect);
-            ExitColorObject();
+                EnterColorObject();
+                SetTemperatureForNvidia(r, g, b, unchecked((uint)eyeProtect), blueProtect);
+                ExitColorObject();
+            }
+            catch(Exception e)
+            {
+                string message = e.Message;
+            }
         }
     }
 }
