@@ -60,7 +60,7 @@ namespace MonitorManageStart
         /// <param name="args"></param>
         static void Main(string[] args)
         {
-            CPPDLL.RegisterCrashHandler(false, false, Convert.ToInt32(1));
+            CPPDLL.RegisterCrashHandler(false, false, 1);
             StopLogger();
             SetMouseRightMenuName setMouseRightMenuName = new SetMouseRightMenuName();
             setMouseRightMenuName.MofifyMouseRightMenuName();
@@ -152,13 +152,13 @@ namespace MonitorManageStart
 
                     if (isEnableEyeProtect == 0)
                     {
-                        SetTemperature(ChangePositionToColorTemp(currentTemperatureSlider), Convert.ToUInt32(0));
-                        SetColorAdjust(ChangePositionToColorTemp(currentTemperatureSlider), Convert.ToUInt32(0));
+                        SetTemperature(ChangePositionToColorTemp(currentTemperatureSlider), 0);
+                        SetColorAdjust(ChangePositionToColorTemp(currentTemperatureSlider), 0);
                     }
                     else
                     {
-                        SetTemperature(ChangePositionToColorTemp(currentTemperatureSlider), Convert.ToUInt32(255));
-                        SetColorAdjust(ChangePositionToColorTemp(currentTemperatureSlider), Convert.ToUInt32(255));
+                        SetTemperature(ChangePositionToColorTemp(currentTemperatureSlider), 255);
+                        SetColorAdjust(ChangePositionToColorTemp(currentTemperatureSlider), 255);
                     }
                     
                 }
@@ -216,7 +216,7 @@ namespace MonitorManageStart
                 blueProtect = blueProtect/1000.0;
             
                 EnterColorObject();
-                SetTemperatureForNvidia(r, g, b, unchecked((uint)eyeProtect), blueProtect);
+                SetTemperatureForNvidia(r, g, b, (uint)eyeProtect, blueProtect);
                 ExitColorObject();
             }
             catch(Exception e)
