@@ -63,13 +63,13 @@ namespace MonitorManageStart
             CPPDLL.RegisterCrashHandler(false, false, 1);
             StopLogger();
             SetMouseRightMenuName setMouseRightMenuName = new SetMouseRightMenuName();
-            setMouseRightMenuName.MofifyMouseRightMenuName();
+            setMouseRightMenuName.ModifyMouseRightMenuName();
             SetColorTemperatureForNvidia();
             SetColorDll();
         }
         public class SetMouseRightMenuName
         {
-            public void MofifyMouseRightMenuName(){
+            public void ModifyMouseRightMenuName(){
                 string languageFilePath = ConfigurationManager.AppSettings["StartUri"] + @"\Language.xml";
                 if (!File.Exists(languageFilePath))
                     return;
