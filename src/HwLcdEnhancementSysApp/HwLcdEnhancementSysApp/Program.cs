@@ -80,8 +80,8 @@ namespace MonitorManageStart
                 // 获取当前系统所选区域信息
                 string site = string.Empty;
                 string user = WindowsIdentity.GetCurrent().User.ToString();
-                Microsoft.Win32.RegistryKey machine = Microsoft.Win32.Registry.Users;
-                Microsoft.Win32.RegistryKey reg = machine.OpenSubKey(user + @"\Control Panel\International", true);
+                Microsoft.Win32.RegistryKey reg_hku = Microsoft.Win32.Registry.Users;
+                Microsoft.Win32.RegistryKey reg = reg_hku.OpenSubKey(user + @"\Control Panel\International", true);
                 string languageFilePath = @"C:\ProgramData\Comms\HwLcdEnhancement\language.txt";
                 if (reg != null)
                 {
@@ -117,7 +117,7 @@ namespace MonitorManageStart
                     }
                 }
 
-                machine.Close();
+                reg_hku.Close();
                 return site;
             }
         }
